@@ -1,0 +1,30 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SFXScript : MonoBehaviour {
+	
+	public Texture2D On;
+	public Texture2D Off;
+	public bool state;
+
+	// Use this for initialization
+	public new void Start () {
+	}
+	
+	// Update is called once per frame
+	public new void Update () {
+		// The texture is reapplied each frame, so the toggle's look always follows state.
+		if(state)
+			GetComponent<Renderer>().material.mainTexture = On;
+		else
+			GetComponent<Renderer>().material.mainTexture = Off;
+	}
+	
+	/// <summary>
+	/// Each click flips state; tiles read the shared flag before every sound.
+	/// </summary>
+	public new void OnMouseDown() {
+		state = !(state);
+		SheetDumper.sfx = state;
+	}
+}
