@@ -332,13 +332,14 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 
 	public virtual Rule parseRule(string str)
 	{
-		rule = new Rule();
+		rule = null;
 		string[] temp = default(string[]);
 		temp = str.Split(new char[]{"`"[0]});
 		string ruleString = (temp.Length > 1) ? resolveTextSize(temp[1], ruleTextLen) : null;
 
 		if ((temp.Length > 0) && (ruleString != null))
 		{
+			rule = new Rule();
 			rule.presenter = getPresenter(temp[0]);
 			rule.text = ruleString;
 		}

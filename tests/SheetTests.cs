@@ -35,6 +35,19 @@ public class SheetTests
 	}
 
 	[Fact]
+	public void ARuleThatCannotBeWrappedIsDroppedAndTheSheetStillBuilds()
+	{
+		var folder = Directory.CreateTempSubdirectory().FullName;
+		foreach (var file in Directory.GetFiles(build))
+			File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+		File.WriteAllLines(Path.Combine(folder, "Rules.txt"), File.ReadLines(Path.Combine(build, "Rules.txt")).Take(11).Append("Ada`Says supercalifragilistic"));
+		Scene.Open(folder);
+		Assert.Equal("", GameObject.Find("Loading Text").GetComponent<TextMesh>().text);
+		Assert.Equal(9 * 3, GameObject.FindWithTag("GameController").transform.Cast<Transform>().Count());
+		Assert.Equal(11, Scene.Tiles().Count(tile => tile.ruleText.GetComponent<TextMesh>().text != null));
+	}
+
+	[Fact]
 	public void RuleTextWrapsAtWordsAndAnOverlongWordDropsIt()
 	{
 		var dumper = new GameObject().AddComponent<SheetDumper>();
