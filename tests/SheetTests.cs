@@ -12,6 +12,15 @@ public class SheetTests
 
 	private static string[][] Lines(string file) => File.ReadLines(Path.Combine(build, file)).Select(line => line.Split('`')).ToArray();
 
+	/// <summary>
+	/// Start ran to its end: the loading text is cleared and every cell of the 9 by 3 sheet holds a tile.
+	/// </summary>
+	private static void AssertTheSheetIsWhole()
+	{
+		Assert.Equal("", GameObject.Find("Loading Text").GetComponent<TextMesh>().text);
+		Assert.Equal(9 * 3, GameObject.FindWithTag("GameController").transform.Cast<Transform>().Count());
+	}
+
 	[Fact]
 	public void StartBuildsTheSheetFromTheAssetHost()
 	{
@@ -19,8 +28,7 @@ public class SheetTests
 		var presenters = Lines("Presenters.txt").ToDictionary(fields => fields[0]);
 		var icons = Lines("Classes.txt").ToDictionary(fields => fields[0], fields => fields[1]);
 		var rules = Lines("Rules.txt").Select(fields => (fields[0], fields[1])).ToList();
-		Assert.Equal("", GameObject.Find("Loading Text").GetComponent<TextMesh>().text);
-		Assert.Equal(9 * 3, GameObject.FindWithTag("GameController").transform.Cast<Transform>().Count());
+		AssertTheSheetIsWhole();
 		var tiles = Scene.Tiles().ToList();
 		Assert.Equal(new[] { 4, 4, 4 }, tiles.GroupBy(tile => tile.arrIndex.y).Select(row => row.Count()));
 		foreach (var tile in tiles)
@@ -42,8 +50,7 @@ public class SheetTests
 			File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
 		File.WriteAllLines(Path.Combine(folder, "Rules.txt"), File.ReadLines(Path.Combine(build, "Rules.txt")).Take(11).Append("Ada`Says supercalifragilistic"));
 		Scene.Open(folder);
-		Assert.Equal("", GameObject.Find("Loading Text").GetComponent<TextMesh>().text);
-		Assert.Equal(9 * 3, GameObject.FindWithTag("GameController").transform.Cast<Transform>().Count());
+		AssertTheSheetIsWhole();
 		Assert.Equal(11, Scene.Tiles().Count(tile => tile.ruleText.GetComponent<TextMesh>().text != null));
 	}
 
