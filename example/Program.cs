@@ -155,7 +155,8 @@ public static class Scene
 			$" (picture {Picture(t.avatarPic)}, class icon {Picture(t.classPic)})" + (t.lighty.active ? ", lit" : "") + (t.stamp.active ? ", STAMPED" : "")));
 		var camera = Camera.main.transform.position;
 		lines.Add($"music icon: {Picture(GameObject.Find("music"))}; sound effects icon: {Picture(GameObject.Find("sfx"))}; camera at ({camera.x}, {camera.y}, {camera.z})");
-		lines.Add($"loading text: \"{Text(GameObject.Find("Loading Text"))}\"; winning text: " + (GameObject.Find("Winning Text") == null ? "hidden" : Text(GameObject.Find("Winning Text"))));
+		var winning = GameObject.Find("Winning Text");
+		lines.Add($"loading text: \"{Text(GameObject.Find("Loading Text"))}\"; winning text: " + (winning == null ? "hidden" : Text(winning)));
 		return string.Join("\n", lines);
 	}
 
