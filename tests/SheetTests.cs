@@ -43,12 +43,12 @@ public class SheetTests
 	}
 
 	[Fact]
-	public void ARuleThatCannotBeWrappedIsDroppedAndTheSheetStillBuilds()
+	public void ARuleThatCannotBeWrappedOrHasNoSeparatorIsDroppedAndTheSheetStillBuilds()
 	{
 		var folder = Directory.CreateTempSubdirectory().FullName;
 		foreach (var file in Directory.GetFiles(build))
 			File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-		File.WriteAllLines(Path.Combine(folder, "Rules.txt"), File.ReadLines(Path.Combine(build, "Rules.txt")).Take(11).Append("Ada`Says supercalifragilistic"));
+		File.WriteAllLines(Path.Combine(folder, "Rules.txt"), File.ReadLines(Path.Combine(build, "Rules.txt")).Take(11).Append("Ada`Says supercalifragilistic").Append("Ada says nothing"));
 		Scene.Open(folder);
 		AssertTheSheetIsWhole();
 		Assert.Equal(11, Scene.Tiles().Count(tile => tile.ruleText.GetComponent<TextMesh>().text != null));
