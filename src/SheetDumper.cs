@@ -94,7 +94,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		yield return www;
 		text = www.text;
 		// The text is split on "\n" only, so CRLF files keep a trailing "\r" on each line.
-		lines = (UnityScript.Lang.Array)(System.Array)text.Split(new char[]{"\n"[0]});
+		lines = (UnityScript.Lang.Array)text.Split('\n');
 	}
 
 	public virtual IEnumerator getDiskFile(string path)
@@ -125,8 +125,8 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	public virtual IEnumerator applySettings()
 	{
 		loadingPrint("Applying Settings...");
-		var baseCols = (float)9;
-		var baseRows = (float)3;
+		var baseCols = 9f;
+		var baseRows = 3f;
 		var colRatio = default(float);
 		var rowRatio = default(float);
 		yield return (StartCoroutine_Auto(getWebFile("Settings.txt")));
@@ -297,7 +297,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	{
 		clas = new Class();
 		var temp = new UnityScript.Lang.Array();
-		temp = (UnityScript.Lang.Array)(System.Array)str.Split(new char[]{"`"[0]});
+		temp = (UnityScript.Lang.Array)str.Split('`');
 		// Lines without a backtick separator produce a Class with no name or icon, and that Class
 		// is still added to the list.
 		if ((temp.length > 1))
@@ -313,7 +313,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	{
 		presenter = new Presenter();
 		string[] temp = default(string[]);
-		temp = str.Split(new char[]{"`"[0]});
+		temp = str.Split('`');
 		// The format is name`class`picture. The class lookup depends on makeClassList having
 		// finished first.
 		if ((temp.Length > 2))
@@ -334,7 +334,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	{
 		rule = null;
 		string[] temp = default(string[]);
-		temp = str.Split(new char[]{"`"[0]});
+		temp = str.Split('`');
 		string ruleString = (temp.Length > 1) ? resolveTextSize(temp[1], ruleTextLen) : null;
 
 		if ((temp.Length > 0) && (ruleString != null))
@@ -353,11 +353,11 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual string resolveTextSize(string input, int lineLength)
 	{
-		string[] splitString = input.Split(new char[]{" "[0]});
+		string[] splitString = input.Split(' ');
 		string outputString = null;
 		string line = null;
 		string[] words = splitString;
-		int wordCount = ((System.Array)words).Length;
+		int wordCount = words.Length;
 		for (int index = 0; index < wordCount; index++)
 		{
 			string s = words[index];
@@ -472,7 +472,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 			var j = 0;
 			for (; (j < cols); j++)
 			{
-				var vec = new UnityEngine.Vector2((float)j, (float)i);
+				var vec = new UnityEngine.Vector2(j, i);
 				if (RuntimeServices.EqualityOperator(arr[j], 1))
 				{
 					Rule rule = getRule();
