@@ -88,20 +88,17 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator getWebFile(string path)
 	{
-		string text = default(string);
 		var www = new UnityEngine.WWW(RuntimeServices.op_Addition("http://game-assets.example/Ognib/Build/", path));
 		lines = new UnityScript.Lang.Array();
 		yield return www;
-		text = www.text;
 		// The text is split on "\n" only, so CRLF files keep a trailing "\r" on each line.
-		lines = (UnityScript.Lang.Array)text.Split('\n');
+		lines = (UnityScript.Lang.Array)www.text.Split('\n');
 	}
 
 	public virtual IEnumerator getDiskFile(string path)
 	{
-		System.IO.StreamReader sr = default(System.IO.StreamReader);
 		lines = new UnityScript.Lang.Array();
-		sr = System.IO.File.OpenText(path);
+		var sr = System.IO.File.OpenText(path);
 		line = sr.ReadLine();
 		for (; (line != null); line = sr.ReadLine())
 		{
@@ -127,8 +124,6 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		loadingPrint("Applying Settings...");
 		var baseCols = 9f;
 		var baseRows = 3f;
-		var colRatio = default(float);
-		var rowRatio = default(float);
 		yield return (StartCoroutine_Auto(getWebFile("Settings.txt")));
 		if ((lines.length > 0))
 		{
@@ -150,8 +145,8 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		}
 		// The scale fits the grid into a 9 by 3 reference area on its tighter axis. For example,
 		// 12 cols and 3 rows give ratios 0.75 and 1, so scale is 0.75.
-		colRatio = (baseCols / cols);
-		rowRatio = (baseRows / rows);
+		var colRatio = (baseCols / cols);
+		var rowRatio = (baseRows / rows);
 		if ((colRatio > rowRatio))
 		{
 			scale = rowRatio;
@@ -194,13 +189,12 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		var row = 0;
 		for (row = 0; (row < rows); row++)
 		{
-			var curRow = new object[0];
 			object rowObj = tileList[row];
 			if (!(rowObj is object[]))
 			{
 				rowObj = RuntimeServices.Coerce(rowObj, typeof(object[]));
 			}
-			curRow = (object[])rowObj;
+			var curRow = (object[])rowObj;
 			// Keeps drawing random columns until enough distinct cells are set. This only ends
 			// because applySettings clamps activeTilesPerRow to cols.
 			for (;;)
@@ -228,8 +222,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		IEnumerator lineEnum = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(lines);
 		for (; lineEnum.MoveNext(); )
 		{
-			var i = lineEnum.Current;
-			object lineObj = i;
+			object lineObj = lineEnum.Current;
 			if (!(lineObj is string))
 			{
 				lineObj = RuntimeServices.Coerce(lineObj, typeof(string));
@@ -249,8 +242,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		IEnumerator lineEnum = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(lines);
 		for (; lineEnum.MoveNext(); )
 		{
-			var i = lineEnum.Current;
-			object lineObj = i;
+			object lineObj = lineEnum.Current;
 			if (!(lineObj is string))
 			{
 				lineObj = RuntimeServices.Coerce(lineObj, typeof(string));
@@ -271,8 +263,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		IEnumerator lineEnum = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(lines);
 		for (; lineEnum.MoveNext(); )
 		{
-			object o = lineEnum.Current;
-			object lineObj = o;
+			object lineObj = lineEnum.Current;
 			if (!(lineObj is string))
 			{
 				lineObj = RuntimeServices.Coerce(lineObj, typeof(string));
@@ -296,8 +287,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	public virtual IEnumerator parseClass(string str)
 	{
 		clas = new Class();
-		var temp = new UnityScript.Lang.Array();
-		temp = (UnityScript.Lang.Array)str.Split('`');
+		var temp = (UnityScript.Lang.Array)str.Split('`');
 		// Lines without a backtick separator produce a Class with no name or icon, and that Class
 		// is still added to the list.
 		if ((temp.length > 1))
@@ -312,8 +302,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	public virtual IEnumerator parsePresenter(string str)
 	{
 		presenter = new Presenter();
-		string[] temp = default(string[]);
-		temp = str.Split('`');
+		string[] temp = str.Split('`');
 		// The format is name`class`picture. The class lookup depends on makeClassList having
 		// finished first.
 		if ((temp.Length > 2))
@@ -333,8 +322,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	public virtual Rule parseRule(string str)
 	{
 		rule = null;
-		string[] temp = default(string[]);
-		temp = str.Split('`');
+		string[] temp = str.Split('`');
 		string ruleString = (temp.Length > 1) ? resolveTextSize(temp[1], ruleTextLen) : null;
 
 		if ((temp.Length > 0) && (ruleString != null))
@@ -353,12 +341,10 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual string resolveTextSize(string input, int lineLength)
 	{
-		string[] splitString = input.Split(' ');
+		string[] words = input.Split(' ');
 		string outputString = null;
 		string line = null;
-		string[] words = splitString;
-		int wordCount = words.Length;
-		for (int index = 0; index < wordCount; index++)
+		for (int index = 0; index < words.Length; index++)
 		{
 			string s = words[index];
 			if ((s.Length > lineLength))
@@ -388,8 +374,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		IEnumerator classEnum = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(classList);
 		for (; classEnum.MoveNext(); )
 		{
-			object o = classEnum.Current;
-			object classObj = o;
+			object classObj = classEnum.Current;
 			if (!(classObj is Class))
 			{
 				classObj = RuntimeServices.Coerce(classObj, typeof(Class));
@@ -408,8 +393,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		IEnumerator presenterEnum = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(presenterList);
 		for (; presenterEnum.MoveNext(); )
 		{
-			object o = presenterEnum.Current;
-			object presenterObj = o;
+			object presenterObj = presenterEnum.Current;
 			if (!(presenterObj is Presenter))
 			{
 				presenterObj = RuntimeServices.Coerce(presenterObj, typeof(Presenter));
@@ -462,13 +446,12 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		var i = 0;
 		for (; (i < rows); i++)
 		{
-			var arr = new object[0];
 			object rowObj = tileList[i];
 			if (!(rowObj is object[]))
 			{
 				rowObj = RuntimeServices.Coerce(rowObj, typeof(object[]));
 			}
-			arr = (object[])rowObj;
+			var arr = (object[])rowObj;
 			var j = 0;
 			for (; (j < cols); j++)
 			{
@@ -499,12 +482,11 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 
 	public virtual IEnumerator spawnTile(UnityEngine.GameObject tile, UnityEngine.Vector2 position, Rule rule)
 	{
-		UnityEngine.GameObject newTile = null;
 		// Centers the grid on the sheet. With 9 columns, column 0 maps to -4 and column 8 to +4,
 		// before scale and the factor of 10 are applied.
 		UnityEngine.Vector2 newPosition = new UnityEngine.Vector2(position.x - (cols - 1) * 0.5f, position.y - (rows - 1) * 0.5f) * scale;
 		UnityEngine.Vector3 offset = new UnityEngine.Vector3(10 * newPosition.x, 10 * newPosition.y, 0);
-		newTile = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(tile, offset, gameObject.transform.rotation);
+		var newTile = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(tile, offset, gameObject.transform.rotation);
 		newTile.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
 		newTile.transform.parent = gameObject.transform; // Set parent of tileObj to sheet-dumper
 		if (!RuntimeServices.EqualityOperator(rule, null))
@@ -530,13 +512,12 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	{
 		var x = (int)((BingoTile)tile.GetComponent(typeof(BingoTile))).arrIndex.x;
 		var y = (int)((BingoTile)tile.GetComponent(typeof(BingoTile))).arrIndex.y;
-		var row = new object[0];
 		object rowObj = tileList[y];
 		if (!(rowObj is object[]))
 		{
 			rowObj = RuntimeServices.Coerce(rowObj, typeof(object[]));
 		}
-		row = (object[])rowObj;
+		var row = (object[])rowObj;
 		row[x] = 2;
 		tileList[y] = row;
 		if (sfx)
@@ -567,7 +548,6 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		object[] row;
 		for (i = 0; (i < tileList.length); i++)
 		{
-			row = new object[0];
 			object rowObj = tileList[i];
 			if (!(rowObj is object[]))
 			{
@@ -624,9 +604,8 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 
 	public virtual void loadingPrint(string str)
 	{
-		UnityEngine.TextMesh text = null;
 		// This requires an object named "Loading Text" with a TextMesh in the scene.
-		text = (UnityEngine.TextMesh)(UnityEngine.GameObject.Find("Loading Text").GetComponent(typeof(UnityEngine.TextMesh)));
+		var text = (UnityEngine.TextMesh)(UnityEngine.GameObject.Find("Loading Text").GetComponent(typeof(UnityEngine.TextMesh)));
 		text.text = str;
 	}
 }
