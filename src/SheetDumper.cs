@@ -88,7 +88,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator getWebFile(string path)
 	{
-		var www = new UnityEngine.WWW(RuntimeServices.op_Addition("http://game-assets.example/Ognib/Build/", path));
+		var www = new UnityEngine.WWW("http://game-assets.example/Ognib/Build/" + path);
 		lines = new UnityScript.Lang.Array();
 		yield return www;
 		// The text is split on "\n" only, so CRLF files keep a trailing "\r" on each line.
@@ -114,7 +114,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator getWebTex(string path)
 	{
-		var www = new UnityEngine.WWW(RuntimeServices.op_Addition("http://game-assets.example/Ognib/Build/", path));
+		var www = new UnityEngine.WWW("http://game-assets.example/Ognib/Build/" + path);
 		yield return www;
 		tex = www.texture;
 	}
@@ -353,10 +353,10 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 			}
 			// The first word starts from a null line and gets a leading space. The Substring at
 			// the end strips that one character.
-			string test = RuntimeServices.op_Addition(RuntimeServices.op_Addition(line, " "), s);
+			string test = line + " " + s;
 			if ((test.Length > lineLength))
 			{
-				outputString = RuntimeServices.op_Addition(outputString, RuntimeServices.op_Addition(line, "\n"));
+				outputString += line + "\n";
 				line = s;
 			}
 			else
@@ -364,7 +364,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 				line = test;
 			}
 		}
-		outputString = RuntimeServices.op_Addition(outputString, line);
+		outputString += line;
 		// Removes the leading space that the first appended word always carries.
 		return outputString.Substring(1, (outputString.Length - 1));
 	}
@@ -459,7 +459,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 				if (RuntimeServices.EqualityOperator(arr[j], 1))
 				{
 					Rule rule = getRule();
-					if (!RuntimeServices.EqualityOperator(rule, null))
+					if (rule != null)
 					{
 						yield return (StartCoroutine_Auto(spawnTile(tile, vec, rule)));
 					}
@@ -489,7 +489,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		var newTile = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(tile, offset, gameObject.transform.rotation);
 		newTile.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
 		newTile.transform.parent = gameObject.transform; // Set parent of tileObj to sheet-dumper
-		if (!RuntimeServices.EqualityOperator(rule, null))
+		if (rule != null)
 		{
 			((BingoTile)newTile.GetComponent(typeof(BingoTile))).setRule(rule, position);
 		}
