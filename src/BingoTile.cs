@@ -19,12 +19,12 @@ public class BingoTile : MonoBehaviour {
 	private bool hovering = false;
 	
 	// Use this for initialization
-	public new void Start () {
+	public void Start () {
 	
 	}
 	
 	// Update is called once per frame
-	public new void Update () {
+	public void Update () {
 	
 	}
 	
@@ -32,7 +32,7 @@ public class BingoTile : MonoBehaviour {
 	/// Stamping happens only once per tile; later clicks skip the report to the controller, the
 	/// stamp and the down sound.
 	/// </summary>
-	public new void OnMouseDown() {
+	public void OnMouseDown() {
 		if(!bingoed) {
 			bingoed = true;
 			// Needs an object tagged GameController carrying SheetDumper in the scene, or this
@@ -44,7 +44,7 @@ public class BingoTile : MonoBehaviour {
 		}
 	}
 	
-	public new void OnMouseUp() {
+	public void OnMouseUp() {
 		if(SheetDumper.sfx)
 			GetComponent<AudioSource>().PlayOneShot(mouseU, 1);
 	}
@@ -53,7 +53,7 @@ public class BingoTile : MonoBehaviour {
 	/// Runs every frame while the cursor is over the tile, so the hovering flag keeps the hover
 	/// sound to one play per entry.
 	/// </summary>
-	public new void OnMouseOver() {
+	public void OnMouseOver() {
 		// Stamped tiles are never highlighted again.
 		if(!bingoed)
 			lighty.active = true;
@@ -64,7 +64,7 @@ public class BingoTile : MonoBehaviour {
 		}
 	}
 	
-	public new void OnMouseExit() {
+	public void OnMouseExit() {
 		lighty.active = false;
 		hovering = false;
 	}

@@ -8,11 +8,11 @@ public class MusicScript : MonoBehaviour {
 	public bool state;
 
 	// Use this for initialization
-	public new void Start () {
+	public void Start () {
 	}
 	
 	// Update is called once per frame
-	public new void Update () {
+	public void Update () {
 		// The texture is reapplied each frame, so the toggle's look always follows state.
 		if(state)
 			GetComponent<Renderer>().material.mainTexture = On;
@@ -23,7 +23,7 @@ public class MusicScript : MonoBehaviour {
 	/// <summary>
 	/// Each click flips state and pushes it to the shared music flag.
 	/// </summary>
-	public new void OnMouseDown() {
+	public void OnMouseDown() {
 		state = !(state);
     	SheetDumper.music = state;
 	}
