@@ -287,13 +287,13 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	public virtual IEnumerator parseClass(string str)
 	{
 		clas = new Class();
-		var temp = (UnityScript.Lang.Array)str.Split('`');
+		var fields = (UnityScript.Lang.Array)str.Split('`');
 		// Lines without a backtick separator produce a Class with no name or icon, and that Class
 		// is still added to the list.
-		if ((temp.length > 1))
+		if ((fields.length > 1))
 		{
-			yield return (StartCoroutine_Auto(getWebTex(temp[1].ToString())));
-			clas.className = temp[0].ToString();
+			yield return (StartCoroutine_Auto(getWebTex(fields[1].ToString())));
+			clas.className = fields[0].ToString();
 			clas.classIcon = tex;
 		}
 		yield return null;
@@ -302,19 +302,19 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	public virtual IEnumerator parsePresenter(string str)
 	{
 		presenter = new Presenter();
-		string[] temp = str.Split('`');
+		string[] fields = str.Split('`');
 		// The format is name`class`picture. The class lookup depends on makeClassList having
 		// finished first.
-		if ((temp.Length > 2))
+		if ((fields.Length > 2))
 		{
-			yield return (StartCoroutine_Auto(getWebTex(temp[2])));
+			yield return (StartCoroutine_Auto(getWebTex(fields[2])));
 			if ((tex != null))
 			{
 				presenter.picture = tex;
 			}
-			presenter.name = temp[0];
+			presenter.name = fields[0];
 			// Returns null when no loaded class has this name.
-			presenter.clas = getClass(temp[1]);
+			presenter.clas = getClass(fields[1]);
 		}
 		yield return null;
 	}
@@ -322,13 +322,13 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 	public virtual Rule parseRule(string str)
 	{
 		rule = null;
-		string[] temp = str.Split('`');
-		string ruleString = (temp.Length > 1) ? resolveTextSize(temp[1], ruleTextLen) : null;
+		string[] fields = str.Split('`');
+		string ruleString = (fields.Length > 1) ? resolveTextSize(fields[1], ruleTextLen) : null;
 
-		if ((temp.Length > 0) && (ruleString != null))
+		if ((fields.Length > 0) && (ruleString != null))
 		{
 			rule = new Rule();
-			rule.presenter = getPresenter(temp[0]);
+			rule.presenter = getPresenter(fields[0]);
 			rule.text = ruleString;
 		}
 		return null;
