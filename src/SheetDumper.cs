@@ -488,7 +488,7 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 		UnityEngine.Vector3 offset = new UnityEngine.Vector3(10 * newPosition.x, 10 * newPosition.y, 0);
 		var newTile = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(tile, offset, gameObject.transform.rotation);
 		newTile.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
-		newTile.transform.parent = gameObject.transform; // Set parent of tileObj to sheet-dumper
+		newTile.transform.parent = gameObject.transform; // Set parent of newTile to sheet-dumper
 		if (rule != null)
 		{
 			((BingoTile)newTile.GetComponent(typeof(BingoTile))).setRule(rule, position);
@@ -578,9 +578,9 @@ public class SheetDumper : UnityEngine.MonoBehaviour
 			}
 			row = (object[])completedObj;
 			// The row is reset to 0 so it is not counted again on the next frame.
-			for (var containerIndex = 0; (containerIndex < row.Length); containerIndex++)
+			for (var col = 0; (col < row.Length); col++)
 			{
-				row[containerIndex] = 0;
+				row[col] = 0;
 			}
 			tileList[completedIndex] = row;
 			if (sfx)
